@@ -33,6 +33,9 @@ Check "/Runtime lists the added URL" '[ -n "$(Line one)" ]'
 First=$(Line one)
 Check "/Add with time=1 requests it every second" '[ "$(Line one)" != "$First" ]'
 Check "/Nope answers 404 naming Nope" '[ "$(curl -s -o /dev/null -w %{http_code} $Site/Nope)" = 404 ] && Page Nope | grep -q Nope'
+for N in {1..300}; do Page "Add?url=$Site/Add%3F$N&time=1"; done > /dev/null
+Errors=$(for N in {1..100}; do curl -s -o /dev/null -w "%{http_code}\n" $Site/Runtime; done | grep -c 500)
+Check "/Runtime while 300 URLs are requested each second" '[ $Errors = 0 ]'
 kill $Pid; wait $Pid
 HomeUrl=$Site/Runtime?home Start
 Check "/ takes the home address from HomeUrl" 'Page > /dev/null; [ -n "$(Line home)" ]'

@@ -56,13 +56,16 @@ namespace AutoTask
       }
 
 
-      if (LastExec.ContainsKey(key))
+      lock (LastExec)
       {
-        LastExec[key] = DateTools.GetNow(8);
-      }
-      else
-      {
-        LastExec.Add(key, DateTools.GetNow(8));
+        if (LastExec.ContainsKey(key))
+        {
+          LastExec[key] = DateTools.GetNow(8);
+        }
+        else
+        {
+          LastExec.Add(key, DateTools.GetNow(8));
+        }
       }
     
     }
@@ -79,9 +82,12 @@ namespace AutoTask
       }
 
 
-      if (LastExec.ContainsKey(key))
+      lock (LastExec)
       {
-        return LastExec[key];
+        if (LastExec.ContainsKey(key))
+        {
+          return LastExec[key];
+        }
       }
       return DateTools.GetNow(8);
     }
@@ -94,8 +100,10 @@ namespace AutoTask
           return;
         }
         SetLastTime("");
-        WebClient MyWebClient = new WebClient();
-        MyWebClient.DownloadString(HomeUrl);
+        using (WebClient MyWebClient = new WebClient())
+        {
+          MyWebClient.DownloadString(HomeUrl);
+        }
       }
       catch { 
 
@@ -110,8 +118,10 @@ namespace AutoTask
         string SUrl = Url.ToString();
         SetLastTime(SUrl);
 
-        WebClient MyWebClient = new WebClient();
-        MyWebClient.DownloadString(SUrl);
+        using (WebClient MyWebClient = new WebClient())
+        {
+          MyWebClient.DownloadString(SUrl);
+        }
       }
       catch { }
     }

@@ -24,14 +24,17 @@ namespace AutoTask.Controllers
     public ActionResult Runtime()
     {
        string TRet = "<h1>Last exec time</h1>";
-       foreach (KeyValuePair<string, DateTime> kvp  in Task.LastExec)
+       lock (Task.LastExec)
        {
-         string Key = kvp.Key;
-         if (Key == "Default" && !string.IsNullOrEmpty(Task.HomeUrl))
+         foreach (KeyValuePair<string, DateTime> kvp  in Task.LastExec)
          {
-           Key = Task.HomeUrl;
+           string Key = kvp.Key;
+           if (Key == "Default" && !string.IsNullOrEmpty(Task.HomeUrl))
+           {
+             Key = Task.HomeUrl;
+           }
+           TRet = TRet + "<li>" + kvp.Value.ToString("yyyy-MM-dd HH:mm:ss") + "&nbsp;&nbsp;" + HttpUtility.HtmlEncode(Key) + "</li>";
          }
-         TRet = TRet + "<li>" + kvp.Value.ToString("yyyy-MM-dd HH:mm:ss") + "&nbsp;&nbsp;" + HttpUtility.HtmlEncode(Key) + "</li>";
        }
        return Content(TRet);
     }
