@@ -50,10 +50,6 @@ namespace AutoTask
       {
         key = "Default";
       }
-      else
-      {
-        key = key.ToString();
-      }
 
 
       lock (LastExec)
@@ -75,10 +71,6 @@ namespace AutoTask
         if (string.IsNullOrEmpty(key))
       {
         key = "Default";
-      }
-      else
-      {
-        key = key.ToString();
       }
 
 
